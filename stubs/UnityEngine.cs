@@ -141,9 +141,14 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started;
+		internal bool started;
 		public static void print(object message) => Console.WriteLine(message);
-		public void StartCoroutine(IEnumerator routine) => Engine.Step(new Engine.Routine { owner = this, steps = routine });
+		public void StartCoroutine(IEnumerator routine)
+		{
+			var r = new Engine.Routine { owner = this, steps = routine };
+			Engine.routines.Add(r);
+			Engine.Step(r);
+		}
 	}
 
 	public sealed class WaitForSeconds
@@ -214,14 +219,14 @@ namespace UnityEngine
 		internal class Routine { public MonoBehaviour owner; public IEnumerator steps; public double until; }
 		internal static List<GameObject> scene = new List<GameObject>();
 		internal static double now;
-		static List<Routine> routines = new List<Routine>();
+		internal static List<Routine> routines = new List<Routine>();
 
 		// One frame of 0.02 s: Awake and Start for new behaviours, FixedUpdate and physics unless
 		// paused, Update, then the coroutines whose wait, in scaled time, is over.
 		public static void Frame()
 		{
 			var fresh = Behaviours().Where(b => !b.started).ToList();
-			foreach (var b in fresh.Where(b => !b.awoken)) { b.awoken = true; Call(b, "Awake"); }
+			foreach (var b in fresh) Call(b, "Awake");
 			foreach (var b in fresh) { b.started = true; Call(b, "Start"); }
 			if (Time.timeScale > 0)
 			{
@@ -252,7 +257,6 @@ namespace UnityEngine
 
 		internal static void Step(Routine r)
 		{
-			if (!routines.Contains(r)) routines.Add(r);
 			if (!r.steps.MoveNext()) { routines.Remove(r); return; }
 			r.until = now + ((r.steps.Current as WaitForSeconds)?.seconds ?? 0);
 		}
