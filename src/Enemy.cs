@@ -10,7 +10,7 @@ public class Enemy : MonoBehaviour {
     public int Attack, Score;
     public float offset, Speed = 1.0f;
     private Transform frontCheck;
-    private bool attacting, bye, die, hitting;
+    private bool attacking, bye, die, hitting;
     private Animator anim;
     public bool FREEZE;
     public AudioClip[] audios;
@@ -71,8 +71,8 @@ public class Enemy : MonoBehaviour {
         {
             if(transform.localPosition.x < 0.8)
             {
-                if (attacting) return;
-                attacting = true;
+                if (attacking) return;
+                attacking = true;
                 rigidbody.constraints = RigidbodyConstraints.FreezeAll;
                 GameObject.Find("GamePlay").transform.GetComponent<GamePlay>().setHP(Attack * -1);
                 transform.GetComponent<Animator>().SetTrigger("Attack");
@@ -173,10 +173,10 @@ public class Enemy : MonoBehaviour {
                 }
                 else if (c.name == "Blocks")
                 {
-                    // attacting makes the HP damage happen once. FinishedDamage later sends it off
+                    // attacking makes the HP damage happen once. FinishedDamage later sends it off
                     // without adding Score.
-                    if (attacting) return;
-                    attacting = true;
+                    if (attacking) return;
+                    attacking = true;
                     rigidbody.constraints = RigidbodyConstraints.FreezeAll;
                     GameObject.Find("GamePlay").transform.GetComponent<GamePlay>().setHP(Attack * -1);
                     Fight();
