@@ -25,10 +25,10 @@ public class DragCam : MonoBehaviour {
     {
         // Scales the Items x by current aspect / 1.77686. At aspect 2.0 the factor is about
         // 1.1256, so x 4 becomes about 4.50.
-        float Test = Camera.main.aspect / 1.77686f;
+        float aspectFactor = Camera.main.aspect / 1.77686f;
 
         Vector3 temp = transform.FindChild("Items").transform.position;
-        temp.x = temp.x * Test;
+        temp.x = temp.x * aspectFactor;
 
         transform.FindChild("Items").transform.position = temp;
 
